@@ -1,0 +1,9 @@
+namespace Sellerix.Storage.Items.Grids
+{
+    /// <summary>
+    /// Base of the row records held by a grid.
+    /// </summary>
+    public abstract class GridRowStorageItem : BaseStorageItem
+    {
+    }
+}
