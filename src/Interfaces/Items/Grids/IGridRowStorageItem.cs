@@ -1,0 +1,6 @@
+namespace Sellerix.Storage.Interfaces.Items.Grids
+{
+    public interface IGridRowStorageItem : IBaseStorageItem
+    {
+    }
+}

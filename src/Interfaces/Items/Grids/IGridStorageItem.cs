@@ -1,0 +1,9 @@
+namespace Sellerix.Storage.Interfaces.Items.Grids
+{
+    public interface IGridStorageItem : IBaseStorageItem
+    {
+        IGridStorageKey GridSK { get; }
+
+        IGridRowStorageItem Get(long key);
+    }
+}
