@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 using System.Text;
+using Microsoft.Extensions.Logging;
 using Sellerix.Storage.DataTypes;
+using Sellerix.Storage.Interfaces;
+using Sellerix.Storage.Interfaces.Items;
 using Sellerix.Storage.StorageTypeCache;
 
 namespace Sellerix.Storage.Items
 {
-    public abstract class BaseStorageItem : DataTypesToBytesBinder
+    public abstract class BaseStorageItem : DataTypesToBytesBinder, IBaseStorageItem
     {
         private string[] _description;
 
@@ -19,6 +23,25 @@ namespace Sellerix.Storage.Items
         public int Version { get; private set; }
 
         public virtual bool NotSync => false;
+
+        /// <summary>
+        /// The instance that loaded this item, which also loads its localized texts and rows.
+        /// </summary>
+        public IStorageItemInstance Storage { get; private set; }
+
+        public bool Init(IStorageKey key, byte[] bytes, int storageItemVersion, IStorageItemInstance storage, ILogger log)
+        {
+            Storage = storage;
+            return Init((StorageKey)key, bytes, storageItemVersion);
+        }
+
+        public void Init(IStorageKey key, int storageItemVersion, IStorageItemInstance storage, ILogger log)
+        {
+            Storage = storage;
+            Init((StorageKey)key, GetDefaultValues.ToArray(), storageItemVersion);
+        }
+
+        public virtual void PreLoad() => _ = Data;
 
         public bool Init(StorageKey storageKey, byte[] bytes, int storageItemVersion)
         {

@@ -1,21 +1,21 @@
-using Sellerix.Storage.Items.Grids;
+using Sellerix.Storage.Interfaces.Items.Grids;
 
 namespace Sellerix.Storage.Items
 {
     public interface IGsiInstance
     {
         TGSI GetInstance<TGSI>()
-            where TGSI : GridStorageItem;
+            where TGSI : IGridStorageItem;
 
         /// <summary>
         /// The key defaults to 1, which matches FirstKey for static grids.
         /// </summary>
         TGRSI GetValue<TGRSI>(int key = 1)
-            where TGRSI : GridRowStorageItem;
+            where TGRSI : IGridRowStorageItem;
 
         TGRSI GetValue<TGSI, TKey, TGRSI>(TKey key)
-            where TGSI : GridStorageItem<TKey,TGRSI>
+            where TGSI : IGridStorageItem<TKey,TGRSI>
             where TKey : struct
-            where TGRSI : GridRowStorageItem;
+            where TGRSI : IGridRowStorageItem;
     }
 }

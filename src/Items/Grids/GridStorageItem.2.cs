@@ -4,8 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Sellerix.Extensions;
 using Sellerix.Logger;
-using Sellerix.Types.Models.Storage;
-using Sellerix.Storage.Helpers;
+using Sellerix.Storage.Interfaces.Items;
+using Sellerix.Storage.Interfaces.Items.Grids;
 
 namespace Sellerix.Storage.Items.Grids
 {
@@ -13,7 +13,7 @@ namespace Sellerix.Storage.Items.Grids
     /// Base for grids whose rows are addressed by a struct inner key. Key sets, row maps and
     /// storage keys are built lazily on first use and then kept.
     /// </summary>
-    public abstract class GridStorageItem<TKey, TRow> : GridStorageItem
+    public abstract class GridStorageItem<TKey, TRow> : GridStorageItem, IGridStorageItem<TKey, TRow>
         where TKey : struct
         where TRow : GridRowStorageItem
     {
@@ -190,7 +190,7 @@ namespace Sellerix.Storage.Items.Grids
                                 x => (TRow) x.Value
                             );
                             _baseValues = allRows.ToDictionary(
-                                x => x.Key,
+                                x => (StorageKey) x.Key,
                                 x => (GridRowStorageItem) x.Value
                             );
                         }
@@ -270,12 +270,12 @@ namespace Sellerix.Storage.Items.Grids
 
         private TRow GetRow(StorageKey key) => Storage.Get<TRow>(key, Version);
 
-        private Dictionary<StorageKey, BaseStorageItem> GetAllRows(HashSet<StorageKey> keys) => Storage.GetAll(keys, ValueType, Version);
+        private Dictionary<IStorageKey, IBaseStorageItem> GetAllRows(HashSet<StorageKey> keys) => Storage.GetAll(new HashSet<IStorageKey>(keys), ValueType, Version);
 
-        private Dictionary<TKey, TRow> GetAllInnerRows(IEnumerable<StorageKey<TKey>> keys) => Storage.GetAllInner<TKey, TRow>(new HashSet<StorageKey>(keys.Select(x => (StorageKey) x)), Version);
+        private Dictionary<TKey, TRow> GetAllInnerRows(IEnumerable<StorageKey<TKey>> keys) => Storage.GetAllInner<TKey, TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) x)), Version);
 
-        public IEnumerable<TRow> Get(IEnumerable<TKey> keys) => Storage.Get<TRow>(new HashSet<StorageKey>(keys.Select(x => (StorageKey) GetInnerStorageKey(x))), Version);
-        public IEnumerable<TRow> Get(IEnumerable<string> keys) => Storage.Get<TRow>(new HashSet<StorageKey>(keys.Select(x => (StorageKey) GetStorageKey(x))), Version);
+        public IEnumerable<TRow> Get(IEnumerable<TKey> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) GetInnerStorageKey(x))), Version);
+        public IEnumerable<TRow> Get(IEnumerable<string> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) GetStorageKey(x))), Version);
 
         /// <summary>
         /// Caches one GridStorageKey per inner key, so repeated lookups reuse the same instance.

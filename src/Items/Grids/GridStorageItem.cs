@@ -1,15 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
+using Sellerix.Storage.Interfaces.Items.Grids;
 
 namespace Sellerix.Storage.Items.Grids
 {
     /// <summary>
     /// Table-like record whose rows are keyed by inner keys of some type.
     /// </summary>
-    public abstract class GridStorageItem : BaseStorageItem
+    public abstract class GridStorageItem : BaseStorageItem, IGridStorageItem
     {
         public abstract byte GridKey { get; }
+
+        /// <summary>
+        /// The grid's own key is its GridKey byte alone.
+        /// </summary>
+        public IGridStorageKey GridSK => new GridStorageKey<byte>(GridKey, GridKey);
 
         public abstract int Count { get; }
 
@@ -37,9 +43,11 @@ namespace Sellerix.Storage.Items.Grids
             return Get(GetInnerStorageKey(key));
         }
 
+        IGridRowStorageItem IGridStorageItem.Get(long key) => Get(key);
+
         protected abstract GridRowStorageItem Get(StorageKey key);
 
         public abstract void InitValues();
-        public abstract void PreLoad();
+        public abstract override void PreLoad();
     }
 }

@@ -1,11 +1,12 @@
 using System;
+using Sellerix.Storage.Interfaces.Items.Grids;
 
 namespace Sellerix.Storage.Items.Grids
 {
 	/// <summary>
 	/// Grid row key holding the typed inner key and the grid's primary key length.
 	/// </summary>
-	public class GridStorageKey<T>: StorageKey<T>
+	public class GridStorageKey<T>: StorageKey<T>, IGridStorageKey
 		where T : struct
 	{
 		public readonly byte GridPrimaryKeyLength;
