@@ -103,11 +103,12 @@ namespace Sellerix.Storage.Items.Grids
         [MemberNotNull(nameof(_baseInnerKeys))]
         private void InitInnerKeys()
         {
-            if (_innerSKeys == null)
+            // _baseInnerKeys is set last, so once it is set both sets are.
+            if (_baseInnerKeys == null)
             {
                 lock (_lockObjForInnerKeys)
                 {
-                    if (_innerSKeys == null)
+                    if (_baseInnerKeys == null)
                     {
                         var innerSKeysEnumerable = InnerSKeysEnumerable();
 
@@ -173,12 +174,12 @@ namespace Sellerix.Storage.Items.Grids
         public override void InitValues()
         {
             // The rows are loaded in one bulk read and kept from then on. Rows stored later are
-            // not seen by Values.
-            if (_values == null)
+            // not seen by Values. _baseValues is set last, so once it is set both maps are.
+            if (_baseValues == null)
             {
                 lock (_lockObjForValues)
                 {
-                    if (_values == null)
+                    if (_baseValues == null)
                     {
                         var allRows = GetAllRows(BaseInnerKeys);
                         if (allRows.Any())
