@@ -83,8 +83,8 @@ namespace Sellerix.Storage
             get
             {
                 // A zero inner key is rejected: any value whose text parses as byte 0 throws,
-                // enums and numbers alike.
-                if (byte.TryParse(InnerKey.ToString(), out var value) && value == 0)
+                // an enum by its number, not its name.
+                if (byte.TryParse(InnerKey is Enum e ? e.ToString("D") : InnerKey.ToString(), out var value) && value == 0)
                 {
                     throw new ArgumentException("Inner key can't be equal 0.");
                 }

@@ -107,6 +107,7 @@ namespace Sellerix.Storage.Tests
             Assert.Equal("258", rowKey.ToViewString());
             Assert.Equal((short)258, rowKey.GetInnerKey);
             Assert.Throws<ArgumentException>(() => new GridStorageKey<short>(0).GetInnerKey);
+            Assert.Throws<ArgumentException>(() => new GridStorageKey<Color>(Color.None).GetInnerKey);
         }
     }
 }
