@@ -37,20 +37,22 @@ namespace Sellerix.Storage.DataTypes
         {
             var pattern = @"([A-Z]{2}):";
             // Because the pattern has a capture group, Split also returns the two-letter codes, so
-            // the parts alternate between code and text.
+            // the parts alternate between text and code, the text before the first prefix first.
             var allstrings = Regex.Split(value, pattern);
             var res = new Dictionary<string, string>();
-            for (var i = 0; i < allstrings.Length; i++)
+            for (var i = 1; i < allstrings.Length; i++)
             {
                 if(string.IsNullOrEmpty(allstrings[i]))
                     continue;
                 var key = Regex.Match(allstrings[i], "^[A-Z]{2}");
                 if (!key.Success)
                     continue;
-                // If a code repeats, only its first text is kept. The skipped part then becomes
-                // the next item tested as a code.
+                // If a code repeats, only its first text is kept; the later text is skipped too.
                 if (res.ContainsKey(key.Value))
+                {
+                    i++;
                     continue;
+                }
                 i++;
                 // A code at the very end with no text after it is dropped.
                 if (i >= allstrings.Length)
