@@ -203,14 +203,14 @@ namespace Sellerix.Storage
                 }
 
                 InternalLog.Log.Info("DataTypesToBytesBinder.Get - Incorrect cast type for key {0}, at index {1}, cast type {2}, desired type {3}.",
-                    0, index, requestedType, typeof(string));
+                    _sk?.ToStringFull(), index, requestedType, typeof(string));
             }
 
             // A type mismatch only logs; the cast below throws if the value cannot be cast to T.
             if (BaseDataTypes[index].GetSourceType != requestedType)
             {
                 InternalLog.Log.Info("DataTypesToBytesBinder.Get - Incorrect cast type for key {0}, at index {1}, cast type {2}, desired type {3}.",
-                    0, index, requestedType, BaseDataTypes[index].GetType());
+                    _sk?.ToStringFull(), index, requestedType, BaseDataTypes[index].GetType());
             }
 
             return (T)GetObject(index);
@@ -223,14 +223,14 @@ namespace Sellerix.Storage
             if (BaseDataTypes.Count <= index)
             {
                 InternalLog.Log.Warn("DataTypesToBytesBinder.SetObject - Requested out of bounds storage index for key {0}, at index {1}, requested type {2}.",
-                    0, index, value.GetType().Name);
+                    _sk?.ToStringFull(), index, value.GetType().Name);
                 return;
             }
 
             if (!BaseDataTypes[index].Validate(value))
             {
                 InternalLog.Log.Warn("DataTypesToBytesBinder.SetObject - Incorrect storage type for key {0}, at index {1}, requested type {2}, desired type {3}.",
-                    0, index, value.GetType().Name, BaseDataTypes[index].GetType().Name);
+                    _sk?.ToStringFull(), index, value.GetType().Name, BaseDataTypes[index].GetType().Name);
                 return;
             }
 
