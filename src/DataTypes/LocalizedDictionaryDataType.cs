@@ -47,13 +47,10 @@ namespace Sellerix.Storage.DataTypes
                 var key = Regex.Match(allstrings[i], "^[A-Z]{2}");
                 if (!key.Success)
                     continue;
+                i++;
                 // If a code repeats, only its first text is kept; the later text is skipped too.
                 if (res.ContainsKey(key.Value))
-                {
-                    i++;
                     continue;
-                }
-                i++;
                 // A code at the very end with no text after it is dropped.
                 if (i >= allstrings.Length)
                     break;
