@@ -299,7 +299,7 @@ namespace Sellerix.Storage
             {
                 try
                 {
-                    ((IBaseStorageItem) GetGrid(type, storageVersion, null)).PreLoad();
+                    GetGrid(type, storageVersion, null).PreLoad();
                 }
                 catch (Exception e)
                 {

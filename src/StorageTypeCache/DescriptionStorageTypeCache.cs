@@ -16,7 +16,7 @@ namespace Sellerix.Storage.StorageTypeCache
 
             foreach (var cachedProperty in cachedProperties)
             {
-                var attribute = (DataAttribute) cachedProperty.Attribute;
+                var attribute = cachedProperty.AttributeT;
                 // Falls back to the property name when the attribute gives no description; unused
                 // indexes stay null.
                 result[attribute.Index] = string.IsNullOrEmpty(attribute.Desc)

@@ -117,7 +117,7 @@ namespace Sellerix.Storage.Items.Grids
                             // The base set is built from _innerSKeys, so both sets always hold the
                             // same keys.
                             _innerSKeys = new HashSet<StorageKey<TKey>>(innerSKeysEnumerable);
-                            _baseInnerKeys = new HashSet<StorageKey>(_innerSKeys.Select(x => (StorageKey) x));
+                            _baseInnerKeys = new HashSet<StorageKey>(_innerSKeys);
                         }
                         else
                         {
@@ -273,10 +273,10 @@ namespace Sellerix.Storage.Items.Grids
 
         private Dictionary<IStorageKey, IBaseStorageItem> GetAllRows(HashSet<StorageKey> keys) => Storage.GetAll(new HashSet<IStorageKey>(keys), ValueType, Version);
 
-        private Dictionary<TKey, TRow> GetAllInnerRows(IEnumerable<StorageKey<TKey>> keys) => Storage.GetAllInner<TKey, TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) x)), Version);
+        private Dictionary<TKey, TRow> GetAllInnerRows(IEnumerable<StorageKey<TKey>> keys) => Storage.GetAllInner<TKey, TRow>(new HashSet<IStorageKey>(keys), Version);
 
-        public IEnumerable<TRow> Get(IEnumerable<TKey> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) GetInnerStorageKey(x))), Version);
-        public IEnumerable<TRow> Get(IEnumerable<string> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => (IStorageKey) GetStorageKey(x))), Version);
+        public IEnumerable<TRow> Get(IEnumerable<TKey> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => GetInnerStorageKey(x))), Version);
+        public IEnumerable<TRow> Get(IEnumerable<string> keys) => Storage.Get<TRow>(new HashSet<IStorageKey>(keys.Select(x => GetStorageKey(x))), Version);
 
         /// <summary>
         /// Caches one GridStorageKey per inner key, so repeated lookups reuse the same instance.

@@ -18,8 +18,6 @@ namespace Sellerix.Extensions
 
         public T AttributeT { get; }
 
-        public Attribute Attribute => AttributeT;
-
         public Type PropertyType { get; }
 
         public string PropertyName { get; }
