@@ -52,9 +52,7 @@ namespace Sellerix.Storage
 
         private BaseDataType[] GetBaseDataTypes(Type type)
         {
-            var value = DataTypeStorageTypeCache.Instance.Get(type);
-
-            return value;
+            return DataTypeStorageTypeCache.Instance.Get(type);
         }
 
         public IList<object> GetDefaultValues

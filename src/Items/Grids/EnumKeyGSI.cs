@@ -67,9 +67,7 @@ namespace Sellerix.Storage.Items.Grids
 
         public override TKey Parse(long innerKey)
         {
-            var bytes = StorageKey.KeyToBytes(innerKey);
-
-            return bytes.ToDataType(_baseDataType);
+            return StorageKey.KeyToBytes(innerKey).ToDataType(_baseDataType);
         }
     }
 }

@@ -66,9 +66,7 @@ namespace Sellerix.Storage.Items.Grids
         public override T Parse(long innerKey)
         {
             // Decodes a numeric key through its byte form, so it round-trips with Parse(T).
-            var bytes = StorageKey.KeyToBytes(innerKey);
-
-            return bytes.ToDataType(BaseDataType);
+            return StorageKey.KeyToBytes(innerKey).ToDataType(BaseDataType);
         }
     }
 }
