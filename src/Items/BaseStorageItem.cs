@@ -50,9 +50,9 @@ namespace Sellerix.Storage.Items
             return result;
         }
 
-        public bool Init(StorageKey storageKey, object[] bytes, int storageItemVersion)
+        public bool Init(StorageKey storageKey, object[] data, int storageItemVersion)
         {
-            var result = Init(storageKey, bytes);
+            var result = Init(storageKey, data);
             Version = storageItemVersion;
             return result;
         }

@@ -24,19 +24,19 @@ namespace Sellerix.Storage.Items
             _grsiToGsiMap = loadedAssemblies
                 .SelectMany(x => x.GetTypes())
                 .Where(IsGridStorageItem)
-                .Select(x => new { GSIType = x, GrsiType = GetGrsiType(x) })
+                .Select(x => new { GsiType = x, GrsiType = GetGrsiType(x) })
                 .Where(x => x.GrsiType != null)
-                .ToDictionary(x => x.GrsiType, x => x.GSIType);
+                .ToDictionary(x => x.GrsiType, x => x.GsiType);
         }
 
         public Type GetGsiType(Type grsiType)
         {
-            if (!_grsiToGsiMap.TryGetValue(grsiType, out var gridStorageItem))
+            if (!_grsiToGsiMap.TryGetValue(grsiType, out var gsiType))
             {
                 throw new Exception($"Unknown GRSI of type {grsiType}");
             }
 
-            return gridStorageItem;
+            return gsiType;
         }
 
         private static Type GetGrsiType(Type gsiType)

@@ -23,16 +23,16 @@ namespace Sellerix.Storage.Items
             // four bytes: 'e', 'n', 3.
             var bytes = Encoding.UTF8.GetBytes(languageCode);
             
-            var fieldLengthCode = new byte[bytes.Length + 1];
+            var suffix = new byte[bytes.Length + 1];
 
             for (var i = 0; i < bytes.Length; i++)
             {
-                fieldLengthCode[i] = bytes[i];
+                suffix[i] = bytes[i];
             }
 
-            fieldLengthCode[bytes.Length] = propertyIndex;
+            suffix[bytes.Length] = propertyIndex;
 
-            return new LocalizedSK(storageKey, fieldLengthCode);
+            return new LocalizedSK(storageKey, suffix);
         }
     }
 }

@@ -26,26 +26,26 @@ namespace Sellerix.Storage.StorageTypeCache
         {
             var properties = type.GetCachedProperties<DataAttribute>();
 
-            byte? count = null;
+            byte? maxIndex = null;
 
             foreach (var property in properties)
             {
                 var attributeT = property.AttributeT;
                 // Finds the highest attribute index; the array is sized to that index plus one, so
                 // gaps become empty slots.
-                if (!count.HasValue || count.Value < attributeT.Index)
+                if (!maxIndex.HasValue || maxIndex.Value < attributeT.Index)
                 {
-                    count = attributeT.Index;
+                    maxIndex = attributeT.Index;
                 }
             }
 
             // A type with no [Data] properties gets an empty layout.
-            if (!count.HasValue)
+            if (!maxIndex.HasValue)
             {
                 return Array.Empty<T>();
             }
 
-            return GetElements(properties, count.Value + 1);
+            return GetElements(properties, maxIndex.Value + 1);
         }
 
         protected abstract T[] GetElements(IList<CachedProperty<DataAttribute>> cachedProperties, int size);
