@@ -141,7 +141,7 @@ namespace Sellerix.Storage
             
             IDictionary<IStorageKey, int> versions = _persistence.GetVersions(keys, storageVersion);
             
-            //  s-cache
+            // From the cache
             foreach (var key in keys)
                 if (versions.TryGetValue(key, out var vs))
                     if (_instanceCache.TryGetInstance(key, vs, out var instance))
@@ -226,7 +226,7 @@ namespace Sellerix.Storage
             // and cannot be used to exclude storage keys.
             IList<IStorageKey> alreadyLoaded = new List<IStorageKey>();
             
-            //  s-cache
+            // From the cache
             foreach (var key in keys)
                 if (versions.TryGetValue(key, out var vs))
                     if (_instanceCache.TryGetInstance(key, vs, out var instance))

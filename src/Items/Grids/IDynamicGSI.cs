@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Sellerix.Storage.Items.Grids
 {
     /// <summary>
-    /// Динамический <see cref="IGSI"/>.
+    /// Динамический <see cref="Sellerix.Storage.Interfaces.Items.Grids.IGridStorageItem"/>.
     /// Если при запросе инстанса пришли неизвестные ключи, то их необходимо сохранить.
     /// </summary>
     public interface IDynamicGSI
