@@ -1,6 +1,7 @@
 // Stand-in for the maker's Sellerix.ByteParser library, which no registry serves.
 using System;
 using System.IO;
+using Sellerix.Extensions;
 
 namespace Sellerix.ByteParser.DataTypes
 {
@@ -18,6 +19,6 @@ namespace Sellerix.ByteParser.DataTypes
 
         protected override T Read(BinaryReader reader) => (T)Enum.ToObject(typeof(T), _underlying.ToObject(reader));
 
-        public override T CustomParse(string value) => (T)Enum.Parse(typeof(T), value);
+        public override T CustomParse(string value) => value.ParseToEnum<T>();
     }
 }
